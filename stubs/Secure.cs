@@ -53,7 +53,7 @@ namespace CodeLock
 
         public object Integrity()
         {
-            return file != null && File.Exists(file);
+            return File.Exists(file);
         }
 
         public void EndIt()
@@ -61,11 +61,7 @@ namespace CodeLock
             file = null;
         }
 
-        public object Register()
-        {
-            return false;
-        }
-
+        public object Register() { return false; }
         public object RegistrationName() { return ""; }
         public object GetUserData() { return ""; }
         public object Authenticate(string pass) { return ""; }
