@@ -174,20 +174,17 @@ namespace AxCodeLock
             {
                 throw new AxHost.InvalidActiveXStateException("Initialize", ActiveXInvokeKind.MethodInvoke);
             }
-            object[]  aobj_Initialize_INVOKE_MEM_ARGS = new object[1];
+            object[] args = new object[1];
             // Passing Missing.Value for the single parameter lets the COM method use its own
             // default for the optional protected-file argument.
-            aobj_Initialize_INVOKE_MEM_ARGS[0] = Missing.Value;
-            object[] aobj_Initialize_INVOKE_MEM_ARGS_BYREF = aobj_Initialize_INVOKE_MEM_ARGS;
-            Type type = typeof(_Secure);
+            args[0] = Missing.Value;
             // The overload is chosen by reflection because the interface declares one Initialize
             // with an optional parameter. GetMethod by name alone would throw
             // AmbiguousMatchException if _Secure ever gained a second method of that name.
-            MethodInfo methodInfo = type.GetMethod("Initialize");
+            MethodInfo methodInfo = typeof(_Secure).GetMethod("Initialize");
             // Invoke wraps any error raised by the control in a TargetInvocationException. A
             // direct call, like the other members, would surface the error itself.
-            bool initializeresult = (bool)methodInfo.Invoke(ocx, aobj_Initialize_INVOKE_MEM_ARGS_BYREF);
-            return initializeresult;
+            return (bool)methodInfo.Invoke(ocx, args);
         }
 
         public virtual bool Initialize(string protected_file)
