@@ -159,7 +159,7 @@ namespace AxCodeLock
             return (string)ocx.RegistrationName();
         }
 
-        public virtual string Authenticate(string  pass)
+        public virtual string Authenticate(string pass)
         {
             if ( ocx == null )
             {
